@@ -177,10 +177,12 @@ public class GameController : MonoBehaviour
         if (homePosession)
         {
             gamestate.CurrentTeam = gamestate.HomeTeam;
+            gamestate.CurrentPlayState = PlayStates.HOMETURN;
         }
         else
         {
             gamestate.CurrentTeam = gamestate.AwayTeam;
+            gamestate.CurrentPlayState = PlayStates.AWAYTURN;
         }
 
         foreach (Player p in gamestate.HomeTeam.Players)

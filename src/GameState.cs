@@ -395,8 +395,10 @@ public class GameState
         GameController.Instance.ClearTiles();
         if (CurrentTeam == HomeTeam) {
             CurrentTeam = AwayTeam;
+            CurrentPlayState = PlayStates.AWAYTURN;
         } else {
             CurrentTeam = HomeTeam;
+            CurrentPlayState = PlayStates.HOMETURN;
         }
         CurrentPlayerIndex = 0;
         // Flags are cleared on the team taking over the turn, not on the team that just finished.
