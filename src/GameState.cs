@@ -292,9 +292,9 @@ public class GameState
         if (CurrentPlayerState == PlayerStates.MOVE) {
             BeginMove(newPos);
         } else if (CurrentPlayerState == PlayerStates.PASS) {
+            GameController.Instance.UI.HideSuccess();
             BeginPass(newPos);
             GameController.Instance.ClearMarkers();
-            GameController.Instance.UI.HideSuccess();
         } else if (CurrentPlayerState == PlayerStates.SHOOT) {
             BeginShoot(newPos);
             GameController.Instance.ClearMarkers();
