@@ -177,6 +177,7 @@ public class JobTests
         Assert.Same(Player("Johan"), GameState.Instance.PlayerInPosession);
         Assert.Equal("Success!", scene.UI.SuccessText.text);
         Assert.True(Player("Johan").HasActed);
+        Assert.NotNull(scene.Do("tackle"));
     }
 
     [Fact]

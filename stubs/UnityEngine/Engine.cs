@@ -50,8 +50,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start on the behaviours new to the scene, then the pointer's OnMouseOver and
-        /// OnMouseExit, then Update on every behaviour of an active object; destroyed objects leave
-        /// at its end.
+        /// OnMouseExit, then Update on every behaviour of an active object, in the order they were
+        /// created; destroyed objects leave at its end.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -93,9 +93,12 @@ namespace UnityEngine
                 Awaken(child.gameObject);
         }
 
+        /// <summary>
+        /// The behaviours of the active objects, in the order they were created.
+        /// </summary>
         private static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>());
+            return SceneObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).OrderBy(b => b.order);
         }
 
         private static void RemoveDestroyed()

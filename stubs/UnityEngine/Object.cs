@@ -150,6 +150,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
+        private static long created;
+        internal readonly long order = created++;
         internal bool started;
     }
 
