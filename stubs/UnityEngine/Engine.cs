@@ -36,16 +36,14 @@ namespace UnityEngine
         /// <summary>
         /// Every object of the scene, each parent before its children.
         /// </summary>
-        public static IEnumerable<GameObject> SceneObjects()
+        internal static IEnumerable<GameObject> SceneObjects()
         {
-            var pending = new Stack<GameObject>(Enumerable.Reverse(roots));
-            while (pending.Count > 0)
-            {
-                GameObject obj = pending.Pop();
-                yield return obj;
-                foreach (Transform child in Enumerable.Reverse(obj.transform.children))
-                    pending.Push(child.gameObject);
-            }
+            return roots.SelectMany(Tree);
+        }
+
+        private static IEnumerable<GameObject> Tree(GameObject obj)
+        {
+            return obj.transform.children.SelectMany(child => Tree(child.gameObject)).Prepend(obj);
         }
 
         /// <summary>
@@ -69,7 +67,7 @@ namespace UnityEngine
 
             GameObject over = null;
             if (Input.pointerCell is (int x, int z))
-                over = SceneObjects().FirstOrDefault(o => o.activeInHierarchy && !o.destroyed && AnswersMouse(o)
+                over = SceneObjects().FirstOrDefault(o => o.activeInHierarchy && AnswersMouse(o)
                     && Mathf.FloorToInt(o.transform.position.x + 0.5f) == x && Mathf.FloorToInt(o.transform.position.z + 0.5f) == z);
             if (hovered != null && hovered != over && !hovered.destroyed)
                 hovered.components.OfType<MonoBehaviour>().ToList().ForEach(b => Call(b, "OnMouseExit"));
