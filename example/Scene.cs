@@ -220,6 +220,14 @@ public class Scene
         return screen.ToString();
     }
 
+    /// <summary>
+    /// The pitch cell an object stands on.
+    /// </summary>
+    public static (int X, int Z) Cell(Vector3 position)
+    {
+        return (Mathf.FloorToInt(position.x + 0.5f), Mathf.FloorToInt(position.z + 0.5f));
+    }
+
     private string StatColour(Color color)
     {
         return color.Equals(UI.BadStatColor) ? "bad" : color.Equals(UI.OkStatColor) ? "ok" : color.Equals(UI.GoodStatColor) ? "good" : "";
@@ -239,17 +247,21 @@ public class Scene
             for (int x = -1; x <= GameState.PITCH_LENGTH; x++)
             {
                 bool goalColumn = x < 0 || x == GameState.PITCH_LENGTH;
-                bool mouth = z >= GameState.PITCH_WIDTH / 4 && z < 3 * GameState.PITCH_WIDTH / 4;
                 cells[z, x + 1, 0] = ' ';
-                cells[z, x + 1, 1] = goalColumn ? (mouth ? '#' : ' ') : '.';
+                cells[z, x + 1, 1] = goalColumn ? ' ' : '.';
                 cells[z, x + 1, 2] = ' ';
             }
         }
         void Put(Vector3 at, int slot, char mark)
         {
-            int x = Mathf.FloorToInt(at.x + 0.5f) + 1, z = Mathf.FloorToInt(at.z + 0.5f);
-            if (x >= 0 && x < columns && z >= 0 && z < GameState.PITCH_WIDTH)
-                cells[z, x, slot] = mark;
+            var (x, z) = Cell(at);
+            if (x >= -1 && x <= GameState.PITCH_LENGTH && z >= 0 && z < GameState.PITCH_WIDTH)
+                cells[z, x + 1, slot] = mark;
+        }
+        foreach (Team team in new[] { GameState.Instance.HomeTeam, GameState.Instance.AwayTeam })
+        {
+            foreach (Pos2d mouth in PathfindingHelpers.GetShootTargets(GameState.Instance, team.Players[0]))
+                Put(new Vector3(mouth.X, 0, mouth.Z), 1, '#');
         }
         foreach (GameObject marker in Controller.MarkersInPlay)
             Put(marker.transform.position, 1, '~');

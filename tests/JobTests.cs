@@ -19,7 +19,7 @@ public class JobTests
         foreach (var pair in controller.BufflesInPlay)
         {
             Assert.Equal(KickOff[pair.Key.Name], (pair.Key.PosX, pair.Key.posZ));
-            Assert.Equal(KickOff[pair.Key.Name], Cell(pair.Value.transform.position));
+            Assert.Equal(KickOff[pair.Key.Name], Scene.Cell(pair.Value.transform.position));
         }
         Assert.True(scene.UI.MenuGroup.gameObject.activeInHierarchy);
         Assert.False(scene.UI.IngameGroup.gameObject.activeInHierarchy);
@@ -143,7 +143,7 @@ public class JobTests
         Assert.Equal(PlayStates.AWAYTURN, state.CurrentPlayState);
         Assert.Same(Player("Lothar"), state.PlayerInPosession);
         foreach (var pair in scene.Controller.BufflesInPlay)
-            Assert.Equal(KickOff[pair.Key.Name], Cell(pair.Value.transform.position));
+            Assert.Equal(KickOff[pair.Key.Name], Scene.Cell(pair.Value.transform.position));
     }
 
     [Fact]

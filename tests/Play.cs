@@ -49,11 +49,6 @@ public static class Play
         return GameState.Instance.HomeTeam.Players.Concat(GameState.Instance.AwayTeam.Players).Single(p => p.Name == name);
     }
 
-    public static (int, int) Cell(Vector3 position)
-    {
-        return (Mathf.FloorToInt(position.x + 0.5f), Mathf.FloorToInt(position.z + 0.5f));
-    }
-
     public static (int, int)[] Cells(IEnumerable<Pos2d> positions)
     {
         return positions.Select(p => (p.X, p.Z)).OrderBy(c => c).ToArray();
@@ -61,7 +56,7 @@ public static class Play
 
     public static (int, int)[] Cells(IEnumerable<GameObject> objects)
     {
-        return objects.Select(o => Cell(o.transform.position)).OrderBy(c => c).ToArray();
+        return objects.Select(o => Scene.Cell(o.transform.position)).OrderBy(c => c).ToArray();
     }
 
     /// <summary>
