@@ -55,7 +55,7 @@ public class Scene
         UI.MusicText = AddText("MusicText", AddButton("music", canvas, UI.OnMusicClick).gameObject);
         UI.MusicText.text = "Moosic Off";
 
-        GameObject panel = UI.SetupGroup.gameObject;
+        GameObject panel = UI.IngameGroup.gameObject;
         UI.NameText = AddText("NameText", panel);
         UI.SpeedText = AddText("SpeedText", panel);
         UI.PassText = AddText("PassText", panel);

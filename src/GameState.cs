@@ -280,7 +280,7 @@ public class GameState
     }
 
     public void LeaveTile(TileBehaviour tile) {
-        if (CurrentPlayerState == PlayerStates.PASS || CurrentPlayerState == PlayerStates.SHOOT) {
+        if (CurrentPlayerState == PlayerStates.PASS || CurrentPlayerState == PlayerStates.SHOOT || CurrentPlayerState == PlayerStates.TACKLE) {
             GameController.Instance.ClearMarkers();
             GameController.Instance.UI.HideSuccess();
         }
@@ -365,7 +365,7 @@ public class GameState
                 count++;
             }
         }
-        return count > 0;
+        return count == 0;
     }
 
     public Player GetCurrentPlayer() {

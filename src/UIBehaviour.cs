@@ -153,7 +153,7 @@ public class UIBehaviour : MonoBehaviour
             MenuGroup.gameObject.SetActive(gamestate.CurrentPlayState == PlayStates.MENU);
 
             IngameGroup.gameObject.SetActive(ingamelogic);
-            SetupGroup.gameObject.SetActive(ingamelogic);
+            SetupGroup.gameObject.SetActive(gamestate.CurrentPlayState == PlayStates.SETUP);
 
             // The thicker outline marks the side whose turn it is; every state other than
             // HOMETURN, including HALFTIME, highlights away.

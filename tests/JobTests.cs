@@ -47,6 +47,7 @@ public class JobTests
         Assert.Equal("\"Franco\"", scene.UI.NameText.text);
         Assert.True(scene.UI.IngameGroup.gameObject.activeInHierarchy);
         Assert.False(scene.UI.MenuGroup.gameObject.activeInHierarchy);
+        Assert.False(scene.UI.SetupGroup.gameObject.activeInHierarchy);
         Assert.Equal(scene.Camera.GamePosition, scene.Camera.transform.position);
         scene.Run(1);
         Assert.Equal(new Vector3(0, 0, 0), scene.Pitch.transform.position);
@@ -190,6 +191,10 @@ public class JobTests
         GameState state = GameState.Instance;
         Assert.Equal((PlayStates.AWAYTURN, "Paolo"), (state.CurrentPlayState, state.GetCurrentPlayer().Name));
         Assert.True(scene.UI.AwayTextOutline.effectDistance.x > scene.UI.HomeTextOutline.effectDistance.x);
+        Assert.False(state.IsTurnOver());
+        foreach (Player player in state.CurrentTeam.Players)
+            player.HasMoved = true;
+        Assert.True(state.IsTurnOver());
 
         Assert.Null(scene.Do("end"));
         Assert.Equal((PlayStates.HOMETURN, "Franco"), (state.CurrentPlayState, state.GetCurrentPlayer().Name));
