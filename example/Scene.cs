@@ -55,17 +55,16 @@ public class Scene
         UI.MusicText = AddText("MusicText", AddButton("music", canvas, UI.OnMusicClick).gameObject);
         UI.MusicText.text = "Moosic Off";
 
-        GameObject panel = UI.IngameGroup.gameObject;
-        UI.NameText = AddText("NameText", panel);
-        UI.SpeedText = AddText("SpeedText", panel);
-        UI.PassText = AddText("PassText", panel);
-        UI.HoldText = AddText("HoldText", panel);
-        UI.DribText = AddText("DribText", panel);
-        UI.ShootText = AddText("ShootText", panel);
-        UI.BlockText = AddText("BlockText", panel);
-        UI.TackText = AddText("TackText", panel);
-
         GameObject hud = UI.IngameGroup.gameObject;
+        UI.NameText = AddText("NameText", hud);
+        UI.SpeedText = AddText("SpeedText", hud);
+        UI.PassText = AddText("PassText", hud);
+        UI.HoldText = AddText("HoldText", hud);
+        UI.DribText = AddText("DribText", hud);
+        UI.ShootText = AddText("ShootText", hud);
+        UI.BlockText = AddText("BlockText", hud);
+        UI.TackText = AddText("TackText", hud);
+
         UI.MoveButton = AddButton("move", hud, UI.MoveClicked);
         UI.PassButton = AddButton("pass", hud, UI.PassClicked);
         UI.ShootButton = AddButton("shoot", hud, UI.ShootClicked);
