@@ -117,8 +117,7 @@ public class GameState
     }
 
     public bool ResolveShot() {
-        bool success = TrySuccess();
-        return success;
+        return TrySuccess();
     }
 
     public bool ResolvePass() {
@@ -176,8 +175,8 @@ public class GameState
             else {
                 float success = 1.0f;
                 // Factors multiply across blockers. Two blockers at 0.6 each give 0.36, so 36.
-                foreach (Player _ in blockingPlayers) {
-                    success *= CompareStats(actor.Passing, _.Interception, 0.5f);
+                foreach (Player blocker in blockingPlayers) {
+                    success *= CompareStats(actor.Passing, blocker.Interception, 0.5f);
                 }
                 
                 // With at least one blocker the chance stays between 10 and 100.
@@ -195,8 +194,8 @@ public class GameState
             }
             else {
                 float success = 1.0f;
-                foreach (Player _ in blockingPlayers) {
-                    success *= CompareStats(actor.Shooting, _.Interception, 0.3f);
+                foreach (Player blocker in blockingPlayers) {
+                    success *= CompareStats(actor.Shooting, blocker.Interception, 0.3f);
                 }
                 
                 if (success < 0.1f) {
