@@ -61,6 +61,6 @@ public struct Pos2d
     public override int GetHashCode() {
         // Agrees with Equals, because equal X and Z give equal hashes. For example, (3, 2) gives
         // 12 * 2 + 3 = 27.
-        return 12 * this.Z + this.X;
+        return GameState.PITCH_LENGTH * this.Z + this.X;
     }
 }
