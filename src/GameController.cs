@@ -256,9 +256,6 @@ public class GameController : MonoBehaviour
     {
         GameState gamestate = GameState.Instance;
 
-        // changed is computed but not used; the Last fields are still refreshed every frame.
-        bool changed = (LastPlayerState != gamestate.CurrentPlayerState || LastPlayState != gamestate.CurrentPlayState);
-
         LastPlayState = gamestate.CurrentPlayState;
         LastPlayerState = gamestate.CurrentPlayerState;
     }
